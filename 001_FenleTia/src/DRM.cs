@@ -1,0 +1,9 @@
+using System;
+
+namespace FenleTia
+{
+    /// <summary>
+    /// Callback signature that receives a single string value.
+    /// </summary>
+    public delegate void NotifyServer(String DRMVariable);
+}
