@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using BelteTo;
+using EltaTec;
 using System.Net;
 using System.ComponentModel;
 using System.Threading;

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace BelteTo
+namespace EltaTec
 {
     class FontClass
     {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-namespace BelteTo
+namespace EltaTec
 {
     /// <summary>
     /// Summary description for SyteriaToggleButton.
@@ -51,8 +51,6 @@ namespace BelteTo
         /// <param name="e">EventArgs</param>
         protected virtual void OnChanged(EventArgs e)
         {
-            // Nothing in this class calls OnChanged, so a click flips the state without raising
-            // ToggleChanged.
             if (ToggleChanged != null)
                 ToggleChanged(this, e);
 
@@ -229,6 +227,7 @@ namespace BelteTo
                     ForeColor = cl_button_bg;
 
                 }
+                OnChanged(EventArgs.Empty);
 
 
 
@@ -264,5 +263,4 @@ namespace BelteTo
         }
 
     }
-    public delegate void ToggleChangedEventHandler(object sender, EventArgs e);
 }

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace EltaTec
+{
+    public class SyteriaDetailListView : ListView
+    {
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FenleTia.Tests
+{
+    /// <summary>
+    /// Drives the forms as a user would: waits for a form to show, clicks its controls.
+    /// </summary>
+    public static class UI
+    {
+        /// <summary>Runs act on the first visible form of type T once it shows (also inside a modal loop).</summary>
+        public static void WhenShown<T>(Action<T> act, Func<T, bool> match = null) where T : Form
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && (match == null || match(f)));
+                if (form == null) return;
+                timer.Stop();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        public static void Click(Control c)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
+        public static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
+        {
+            return All(root).OfType<T>().FirstOrDefault(c => match == null || match(c));
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> All(Control root)
+        {
+            foreach (Control c in root.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c)) yield return d;
+            }
+        }
+
+        /// <summary>Clicks the button with this text on the next message box; Value then holds its message.</summary>
+        public static System.Runtime.CompilerServices.StrongBox<string> AnswerMessage(string button)
+        {
+            var message = new System.Runtime.CompilerServices.StrongBox<string>();
+            WhenShown<Form>(f =>
+            {
+                message.Value = Find<Label>(f, l => !(l is EltaTec.SyteriaButton)).Text;
+                Click(Find<EltaTec.SyteriaButton>(f, b => b.Text == button));
+            }, f => f is EltaTec.SyteriaMessageForm);
+            return message;
+        }
+
+        /// <summary>Pumps messages until done() holds or the time is up.</summary>
+        public static bool Until(Func<bool> done, int seconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        /// <summary>
+        /// Runs a constructor that shows a message box and then ends the process, on a thread of its
+        /// own: gives back the message and stops the thread before the box is closed.
+        /// </summary>
+        public static string MessageBeforeExit(Action act)
+        {
+            Thread t = new Thread(() => { try { act(); } catch (ThreadAbortException) { } });
+            t.SetApartmentState(ApartmentState.STA);
+            t.IsBackground = true;
+            t.Start();
+            string text = null;
+            Until(() =>
+            {
+                EltaTec.SyteriaMessageForm f = Application.OpenForms.OfType<EltaTec.SyteriaMessageForm>().FirstOrDefault();
+                if (f != null) text = Find<Label>(f, l => !(l is EltaTec.SyteriaButton)).Text;
+                return text != null;
+            });
+            t.Abort();
+            t.Join(5000);
+            return text;
+        }
+    }
+}
