@@ -23,7 +23,7 @@ namespace EltaTec
             TableLayoutPanel data = new TableLayoutPanel();
             data.Dock = dock;
             data.ForeColor = SyteriaColor.grey_1;
-            data.ForeColor = SyteriaColor.grey_bg;
+            data.BackColor = SyteriaColor.grey_bg;
             data.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
             data.ColumnCount = LayoutColumn.Length;
             data.RowCount = LayoutRow.Length;
