@@ -545,7 +545,7 @@ namespace FenleTia {
 		}
 		private String createUrlLib(String user, String pass) {
 			String username = "user=";
-			String url = "http://203.0.113.10/evnebex_api/login_lib.php?";
+			String url = Properties.Settings.Default.LibraryServer + "/evnebex_api/login_lib.php?";
 			if (user.Contains('@')) {
 				username = "email=";
 			}
@@ -641,7 +641,7 @@ namespace FenleTia {
 			pb.Location = new Point(bt_login.Location.X, bt_login.Location.Y);
 			ll_regis.Text = "Register";
 			ll_regis.Click += (s,e) => {
-				String RegUrl = "http://203.0.113.10/library/register";
+				String RegUrl = Properties.Settings.Default.LibraryServer + "/library/register";
 				ProcessStartInfo sInfo = new ProcessStartInfo("explorer.exe", RegUrl);
 				System.Diagnostics.Process.Start(sInfo);
 				this.TopMost = false;

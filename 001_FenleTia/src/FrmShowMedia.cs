@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Net;
 using System.Threading;
+using EltaTec;
 
 namespace FenleTia
 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Gecko;
+using EltaTec;
 
 namespace FenleTia
 {

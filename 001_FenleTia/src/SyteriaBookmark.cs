@@ -4,6 +4,15 @@ namespace FenleTia
 {
 	public class SyteriaBookmark
 	{
+		/// <summary>
+		/// C1 is the top level of the contents; C0 stands for "no parent".
+		/// </summary>
+		public enum LEVEL
+		{
+			C0 = -1,
+			C1 = 1
+		}
+
 		private string bookId;
 		private string bookmarkValue;
 		private int bookmarkType;

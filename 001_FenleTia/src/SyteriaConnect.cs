@@ -32,7 +32,7 @@ namespace FenleTia
 
         public void GetVariable()
         {
-            var uri = new Uri("http://203.0.113.27/");
+            var uri = new Uri(Properties.Settings.Default.RightsServer);
             var path = (uri.AbsolutePath != "/") ? uri.AbsolutePath : string.Empty;
             var server = uri.DnsSafeHost;
 

@@ -7,13 +7,13 @@ namespace FenleTia.Tests
         [Fact]
         public void TooFewParametersAreRefused()
         {
-            Assert.Equal("Auto Update Error.\r\n Parameter Missing.", UI.MessageBeforeExit(() => new GartaDex.FrmMain(new[] { "http://127.0.0.1:1/" })));
+            Assert.Equal("Auto Update Error.\r\n Parameter Missing.", UI.MessageBeforeExit(() => new global::GartaDex.FrmMain(new[] { "http://127.0.0.1:1/" })));
         }
 
         [Fact]
         public void APortThatIsNotANumberIsRefused()
         {
-            Assert.Equal("Invalid Port", UI.MessageBeforeExit(() => new GartaDex.FrmMain(new[] { "http://127.0.0.1:1/", "App", "proxy", "eighty" })));
+            Assert.Equal("Invalid Port", UI.MessageBeforeExit(() => new global::GartaDex.FrmMain(new[] { "http://127.0.0.1:1/", "App", "proxy", "eighty" })));
         }
     }
 }
