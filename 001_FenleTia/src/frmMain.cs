@@ -400,9 +400,9 @@ namespace FenleTia
             sb_shelf.ToggleChanged += (s, e) => { stg.SetToggleAt(sb_shelf); showShelf(); };
             sb_history.ToggleChanged += (s, e) => { stg.SetToggleAt(sb_history); showHistory(); };
 
-            pane_shelf = new ListView { Dock = DockStyle.Fill, View = View.LargeIcon, LargeImageList = covers, MultiSelect = false, BackColor = SyteriaColor.grey_bg };
+            pane_shelf = new ListView { Dock = DockStyle.Fill, View = View.LargeIcon, LargeImageList = covers, MultiSelect = false, Activation = ItemActivation.OneClick, BackColor = SyteriaColor.grey_bg };
             pane_shelf.ItemActivate += (s, e) => { openItem(pane_shelf.SelectedIndices[0]); };
-            pane_history = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, BackColor = SyteriaColor.grey_bg };
+            pane_history = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, Activation = ItemActivation.OneClick, BackColor = SyteriaColor.grey_bg };
             pane_history.Columns.Add("Title", 400);
             pane_history.Columns.Add("Author", 200);
             pane_history.Columns.Add("Download User", 150);
