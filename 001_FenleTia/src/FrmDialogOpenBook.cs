@@ -91,7 +91,8 @@ namespace FenleTia
             tlp.Controls.Add(sb_read, 0, 0);
             tlp.Controls.Add(sb_return, 0, 1);
             tlp.Controls.Add(sb_viewdetail, 0, 2);
-            // Row 3 stays empty and Cancel sits in the last row.
+            tlp.Controls.Add(sb_flip, 0, 3);
+            // Cancel sits in the last row.
             tlp.Controls.Add(sb_close, 0, 4);
             pane_main.Controls.Add(tlp);
             addBody(pane_main);

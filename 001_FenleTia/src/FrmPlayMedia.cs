@@ -75,9 +75,8 @@ namespace FenleTia
                 // The whole file content is the ciphertext passed to decryption.
                 byte[] salt = binaryReader.ReadBytes(Convert.ToInt32(fileStream.Length));
 
-                // The padding mode has to match the one used to encrypt the file, or decryption
-                // fails.
-                byte[] decode = SyteriaEncryption.DecryptAesByte(salt, "<DRM_PASSWORD>", PaddingMode.ISO10126);
+                // Decrypted with the counterpart of the encryption that MakeEncryptFile applied.
+                byte[] decode = SyteriaEncryptTools.CallDecrypt(salt);
 
                 String extension = ".mp4";
                 if (mediaType.Equals(SyteriaMedia.TAG_MEDIA_AUDIO))

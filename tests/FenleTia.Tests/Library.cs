@@ -80,6 +80,9 @@ namespace FenleTia.Tests
                 f.Dispose();
             }
             Server.Dispose();
+            Exception[] failures = UI.Failures.ToArray();
+            UI.Failures.Clear();
+            if (failures.Length > 0) throw new AggregateException(failures);
         }
     }
 }

@@ -19,7 +19,8 @@ namespace FenleTia.Tests
               ""download"": ""/books/1.pdf"", ""desc"": ""About rivers."", ""expireDate"": ""2099-01-31"", ""bookcate_name"": ""Geo"", ""item_url"": ""/flip/1.html"", ""t2_id"": 1,
               ""bookmark"": [ { ""bookmark_value"": ""One"", ""bookmark_page"": 1, ""bookmark_level"": 1, ""bookmark_type"": 0 },
                               { ""bookmark_value"": ""Two"", ""bookmark_page"": 2, ""bookmark_level"": 2, ""bookmark_type"": 0 } ],
-              ""media"": [ { ""media_name"": ""a.mp3"", ""media_title"": ""Song"", ""media_book_page"": ""2"", ""media_type"": ""2"", ""media_link"": ""/media/a.mp3"" } ] },
+              ""media"": [ { ""media_name"": ""a.mp3"", ""media_title"": ""Song"", ""media_book_page"": ""2"", ""media_type"": ""2"", ""media_link"": ""/media/a.mp3"" },
+                           { ""media_name"": ""b.mp4"", ""media_title"": ""Film"", ""media_book_page"": ""3"", ""media_type"": ""3"", ""media_link"": ""/media/b.mp4"" } ] },
             { ""id"": 2, ""name"": ""Timber"", ""author"": ""P. Wongsa"", ""year"": ""2021"", ""img_url"": ""/covers/2.png"", ""img_name"": ""2.png"",
               ""download"": ""/books/2.pdf"", ""desc"": ""About houses."", ""expireDate"": ""2099-01-31"", ""bookcate_name"": ""Arch"", ""item_url"": ""/flip/2.html"", ""t2_id"": 2,
               ""bookmark"": [], ""media"": [] },
@@ -77,7 +78,7 @@ namespace FenleTia.Tests
                 Assert.Equal(new[] { "Rivers", "Timber", "Market" }, Pane(lib, "pane_shelf").Items.Cast<ListViewItem>().Select(v => v.Text));
                 Assert.Equal(3, FrmMain.dba.readDB(new User("alice", "alice123")).items.Count);
                 Assert.Equal(2, FrmMain.dba.getAllBookmarkFromBookId("1").Count);
-                Assert.Equal("/media/a.mp3", new Uri(FrmMain.dba.getAllMediaFromBookId("1").Single().MEDIA_LINK).AbsolutePath);
+                Assert.Equal(new[] { "/media/a.mp3", "/media/b.mp4" }, FrmMain.dba.getAllMediaFromBookId("1").Select(m => new Uri(m.MEDIA_LINK).AbsolutePath).OrderBy(p => p));
                 lib.Main.Dispose();
                 Assert.True(lib.SignIn(offline: true));
                 Assert.Equal(new[] { "Rivers", "Timber", "Market" }, Pane(lib, "pane_shelf").Items.Cast<ListViewItem>().Select(v => v.Text));

@@ -14,6 +14,9 @@ namespace FenleTia.Tests
     /// </summary>
     public static class UI
     {
+        /// <summary>What failed inside a handler: the message loop would swallow it.</summary>
+        public static readonly System.Collections.Generic.List<Exception> Failures = new System.Collections.Generic.List<Exception>();
+
         /// <summary>Runs act on the first visible form of type T once it shows (also inside a modal loop).</summary>
         public static void WhenShown<T>(Action<T> act, Func<T, bool> match = null) where T : Form
         {
@@ -23,7 +26,8 @@ namespace FenleTia.Tests
                 T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && (match == null || match(f)));
                 if (form == null) return;
                 timer.Stop();
-                act(form);
+                try { act(form); }
+                catch (Exception ex) { Failures.Add(ex); form.Close(); }
             };
             timer.Start();
         }
