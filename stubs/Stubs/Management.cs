@@ -41,8 +41,10 @@ namespace System.Management
                 Dictionary<string, string> cpu = File.ReadAllLines("/proc/cpuinfo").TakeWhile(l => l.Trim() != "")
                     .Where(l => l.Contains(':')).GroupBy(l => l.Split(':')[0].Trim()).ToDictionary(g => g.Key, g => g.First().Split(new[] { ':' }, 2)[1].Trim());
                 ManagementObject o = new ManagementObject();
-                o.properties["Name"] = get(cpu, "model name");
-                o.properties["Manufacturer"] = get(cpu, "vendor_id");
+                // x86 names the model and vendor; ARM gives its implementer, part, variant and revision.
+                string arm = get(cpu, "CPU part") == null ? null : "ARM implementer " + get(cpu, "CPU implementer") + " part " + get(cpu, "CPU part") + " r" + get(cpu, "CPU variant") + "p" + get(cpu, "CPU revision");
+                o.properties["Name"] = get(cpu, "model name") ?? arm;
+                o.properties["Manufacturer"] = get(cpu, "vendor_id") ?? get(cpu, "CPU implementer");
                 string max = read("/sys/devices/system/cpu/cpu0/cpufreq/cpuinfo_max_freq");
                 string mhz = get(cpu, "cpu MHz");
                 o.properties["MaxClockSpeed"] = max != null ? (object)(uint)(long.Parse(max) / 1000) : mhz != null ? (object)(uint)double.Parse(mhz, Globalization.CultureInfo.InvariantCulture) : null;
