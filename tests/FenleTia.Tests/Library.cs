@@ -75,6 +75,8 @@ namespace FenleTia.Tests
 
         public void Dispose()
         {
+            UI.Pending.ForEach(t => t.Stop());
+            UI.Pending.Clear();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
                 f.Dispose();

@@ -17,10 +17,14 @@ namespace FenleTia.Tests
         /// <summary>What failed inside a handler: the message loop would swallow it.</summary>
         public static readonly System.Collections.Generic.List<Exception> Failures = new System.Collections.Generic.List<Exception>();
 
+        /// <summary>The handlers still waiting for their form; a test's end stops them.</summary>
+        public static readonly System.Collections.Generic.List<System.Windows.Forms.Timer> Pending = new System.Collections.Generic.List<System.Windows.Forms.Timer>();
+
         /// <summary>Runs act on the first visible form of type T once it shows (also inside a modal loop).</summary>
         public static void WhenShown<T>(Action<T> act, Func<T, bool> match = null) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            Pending.Add(timer);
             timer.Tick += (s, e) =>
             {
                 T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && (match == null || match(f)));
