@@ -69,7 +69,7 @@ namespace FenleTia
             fps.Owner = this;
             downloadList = new DownloadList();
             downloadList.Owner = this;
-            Shown += (s, e) => { BeginInvoke((MethodInvoker)start); };
+            Shown += (s, e) => { start(); };
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace FenleTia
 
         private void openDocument(string file)
         {
-            string server = (lu != null && lu.uni != null && lu.uni.UNI_SNAME != null) ? lu.uni.UNI_SNAME : "";
+            string server = lu?.uni?.UNI_SNAME ?? "";
             FrmUserAuth fua = new FrmUserAuth(file, server);
             if (fua.ShowDialog(this) == DialogResult.OK)
             {

@@ -8,11 +8,6 @@ namespace FenleTia.Tests
 {
     public class EltaTecTests
     {
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         static void Invoke(object o, string name, MouseEventArgs e)
         {
             typeof(SyteriaForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, e });
@@ -38,12 +33,12 @@ namespace FenleTia.Tests
                 Assert.Equal(new System.Drawing.Point(start.X + 4, start.Y + 3), f.Location);
                 // Close asks first; No keeps the window.
                 var asked = UI.AnswerMessage("No");
-                UI.Click(Field<SyteriaButton>(f, "sb_close_app"));
+                UI.Click(Library.Field<SyteriaButton>(f, "sb_close_app"));
                 Assert.Equal("กรุณายืนยันการปิดโปรแกรม", asked.Value);
                 Assert.True(f.Visible);
                 f.DisableAllButton = true;
                 Assert.False(f.EnableDrag);
-                Assert.False(Field<SyteriaButton>(f, "sb_close_app").Visible);
+                Assert.False(Library.Field<SyteriaButton>(f, "sb_close_app").Visible);
             }
         }
 

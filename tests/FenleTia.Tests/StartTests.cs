@@ -16,12 +16,13 @@ namespace FenleTia.Tests
             using (Library lib = new Library())
             {
                 string shown = null;
-                UI.WhenShown<FrmUserAuth>(f => { shown = f.Controls.Count > 0 ? UI.Find<Label>(f, l => l.Text.StartsWith("Protected")).Text : ""; UI.Click(UI.Find<SyteriaButton>(f, b => b.Text == "Cancel")); });
+                Action<FrmUserAuth> cancel = f => { shown = UI.Find<Label>(f, l => l.Text.StartsWith("Protected")).Text; UI.Click(UI.Find<SyteriaButton>(f, b => b.Text == "Cancel")); };
+                UI.WhenShown(cancel);
                 Assert.True(lib.SignIn(file: "first.pdf"));
                 Assert.True(UI.Until(() => shown != null));
                 Assert.Equal("Protected Document : first.pdf", shown);
                 shown = null;
-                UI.WhenShown<FrmUserAuth>(f => { shown = UI.Find<Label>(f, l => l.Text.StartsWith("Protected")).Text; UI.Click(UI.Find<SyteriaButton>(f, b => b.Text == "Cancel")); });
+                UI.WhenShown(cancel);
                 lib.Main.Invoke(new FrmMain.ProcessParametersDelegate(lib.Main.ProcessParameters), new object[] { lib.Main, new[] { "second.pdf" } });
                 Assert.Equal("Protected Document : second.pdf", shown);
             }
@@ -75,7 +76,7 @@ namespace FenleTia.Tests
                 lib.Server.Dispose();
                 Assert.True(lib.SignIn(offline: true));
                 Assert.False(Library.Field<bool>(lib.Main, "online"));
-                Assert.Equal("alice", lib.Main.Controls.Count > 0 ? Library.Field<User>(lib.Main, "lu").username : null);
+                Assert.Equal("alice", Library.Field<User>(lib.Main, "lu").username);
             }
         }
 
