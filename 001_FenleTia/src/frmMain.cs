@@ -106,7 +106,7 @@ namespace FenleTia
             lu = frmLogin.getLirtUser();
             if (lu == null)
             {
-                Close();
+                Environment.Exit(0);
                 return;
             }
             online = frmLogin.getOnlineStatus();
