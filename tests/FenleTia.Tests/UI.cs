@@ -81,21 +81,35 @@ namespace FenleTia.Tests
 
         /// <summary>
         /// Runs a constructor that shows a message box and then ends the process, on a thread of its
-        /// own: gives back the message and stops the thread before the box is closed.
+        /// own: gives back the message and stops the thread before the box is closed. The thread is
+        /// stopped only while a tick of its own message loop holds it asleep: stopped anywhere else,
+        /// it could be in the middle of a native drawing call and take the test run down.
         /// </summary>
         public static string MessageBeforeExit(Action act)
         {
-            Thread t = new Thread(() => { try { act(); } catch (ThreadAbortException) { } });
+            string text = null;
+            EltaTec.SyteriaMessageForm box = null;
+            ManualResetEvent read = new ManualResetEvent(false);
+            Thread t = new Thread(() =>
+            {
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    box = Application.OpenForms.OfType<EltaTec.SyteriaMessageForm>().FirstOrDefault(f => f.Visible);
+                    if (box == null) return;
+                    timer.Stop();
+                    text = Find<Label>(box, l => !(l is EltaTec.SyteriaButton)).Text;
+                    read.Set();
+                    Thread.Sleep(Timeout.Infinite);
+                };
+                timer.Start();
+                try { act(); }
+                catch (ThreadAbortException) { Thread.ResetAbort(); box?.Dispose(); }
+            });
             t.SetApartmentState(ApartmentState.STA);
             t.IsBackground = true;
             t.Start();
-            string text = null;
-            Until(() =>
-            {
-                EltaTec.SyteriaMessageForm f = Application.OpenForms.OfType<EltaTec.SyteriaMessageForm>().FirstOrDefault();
-                if (f != null) text = Find<Label>(f, l => !(l is EltaTec.SyteriaButton)).Text;
-                return text != null;
-            });
+            read.WaitOne(20000);
             t.Abort();
             t.Join(5000);
             return text;
