@@ -51,6 +51,9 @@ namespace FenleTia.Tests
             Assert.Equal(DialogResult.No, SyteriaMessageBox.Show("sure?", MessageBoxButtons.YesNo));
             UI.AnswerMessage("Ok");
             Assert.Equal(DialogResult.OK, SyteriaMessageBox.Show("note", MessageBoxButtons.OK));
+            // Any other kind of box gets the Ok button, so it can be closed.
+            UI.AnswerMessage("Ok");
+            Assert.Equal(DialogResult.OK, SyteriaMessageBox.Show("note", MessageBoxButtons.OKCancel));
         }
 
         [Fact]
@@ -65,6 +68,9 @@ namespace FenleTia.Tests
         {
             TableLayoutPanel t = SyteriaFucntion.CreateTableLayoutPanel(new[] { "A", "120A", "25p" }, new[] { "P100", "x" }, DockStyle.Fill);
             Assert.Equal(3, t.ColumnCount);
+            // Grey text on the grey background.
+            Assert.Equal(SyteriaColor.grey_1, t.ForeColor);
+            Assert.Equal(SyteriaColor.grey_bg, t.BackColor);
             Assert.Equal(2, t.RowCount);
             Assert.Equal(SizeType.AutoSize, t.ColumnStyles[0].SizeType);
             Assert.Equal(SizeType.Absolute, t.ColumnStyles[1].SizeType);
@@ -89,6 +95,11 @@ namespace FenleTia.Tests
             UI.Click(b);
             Assert.False(b.ToggleState);
             Assert.Equal(2, raised);
+            // A button's own text colour comes back when it is toggled off.
+            SyteriaToggleButton red = new SyteriaToggleButton("Red", System.Drawing.Color.Red, SyteriaColor.grey_bg);
+            UI.Click(red);
+            UI.Click(red);
+            Assert.Equal(System.Drawing.Color.Red, red.ForeColor);
         }
 
         [Fact]

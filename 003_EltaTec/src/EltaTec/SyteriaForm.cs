@@ -164,7 +164,7 @@ namespace EltaTec
             // keeps docked children clear of it.
             this.Paint += (object s, PaintEventArgs e) =>
             {
-                e.Graphics.DrawRectangle(new Pen(SyteriaColor.grey_1, 2), new Rectangle(0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1));
+                using (Pen border = new Pen(SyteriaColor.grey_1, 2)) e.Graphics.DrawRectangle(border, new Rectangle(0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1));
             };
 
             // The window drops to half opacity while another window is active, and Activated
@@ -214,12 +214,13 @@ namespace EltaTec
         }
 
 
+        private ToolTip statusTip;
         /// <summary>
-        /// A new ToolTip is created on each call. Calling this is what makes the indicator visible.
+        /// Every call sets the text of the same ToolTip. Calling this is what makes the indicator visible.
         /// </summary>
         public void setStatusColor(Boolean isOnline)
         {
-            ToolTip t = new ToolTip();
+            ToolTip t = statusTip ?? (statusTip = new ToolTip());
             statusColor.Visible = true;
             if (isOnline)
             {

@@ -48,8 +48,10 @@ namespace EltaTec{
             msg.TextAlign = ContentAlignment.TopCenter;
             // The text is measured before the label is placed in any container, so it is measured
             // with the label's own font, not the form font set in initSyteriaCustomUI.
-            SizeF textSize = msg.CreateGraphics().MeasureString(msg.Text,
+            Graphics measure = msg.CreateGraphics();
+            SizeF textSize = measure.MeasureString(msg.Text,
                                                                 msg.Font);
+            measure.Dispose();
             // Integer division of the measured single-line width by the form width estimates how
             // many extra wrapped lines the text will need. With the 300-pixel default, a
             // 650-pixel-wide string gives lineCnt 2.
@@ -87,9 +89,9 @@ namespace EltaTec{
             buttonPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,34f));
             buttonPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,33f));
             buttonPanel.RowStyles.Add(new RowStyle(SizeType.Percent,100f));
-            // Only OK and YesNo get buttons. Any other MessageBoxButtons value shows a box with no
-            // button, and that box has no border or control box to close it.
-            if(this._type == MessageBoxButtons.OK){
+            // YesNo gets Yes and No. Every other MessageBoxButtons value gets the OK button, so
+            // the box, which has no border or control box, can always be closed.
+            if(this._type != MessageBoxButtons.YesNo){
                 SyteriaButton okButton = new SyteriaButton(SyteriaColor.grey_bg,
                                                         "Ok",
                                                         this.cl_msg_font);
@@ -151,6 +153,7 @@ namespace EltaTec{
                 // Width-1 and Height-1 keep the right and bottom edges of the rectangle inside the
                 // form's drawing area.
                 g.DrawRectangle(p,new Rectangle(0,0,this.Width-1,this.Height-1));
+                p.Dispose();
             };
         }
 
@@ -215,8 +218,10 @@ namespace EltaTec{
             msg.ForeColor = this.cl_msg_font;
             msg.Multiline = true;
             msg.BorderStyle = BorderStyle.None;
-            SizeF textSize = msg.CreateGraphics().MeasureString(msg.Text,
+            Graphics measure = msg.CreateGraphics();
+            SizeF textSize = measure.MeasureString(msg.Text,
                                                                 msg.Font);
+            measure.Dispose();
             // This uses the same line estimate as the label version, measured with the TextBox's
             // font.
             int lineCnt = (int)textSize.Width / this.Width;
@@ -243,7 +248,7 @@ namespace EltaTec{
             buttonPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,34f));
             buttonPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,33f));
             buttonPanel.RowStyles.Add(new RowStyle(SizeType.Percent,100f));
-            if(this._type == MessageBoxButtons.OK){
+            if(this._type != MessageBoxButtons.YesNo){
                 SyteriaButton okButton = new SyteriaButton(SyteriaColor.grey_bg,
                                                         "Ok",
                                                         this.cl_msg_font);
@@ -297,6 +302,7 @@ namespace EltaTec{
                 Graphics g = e.Graphics;
 
                 g.DrawRectangle(p,new Rectangle(0,0,this.Width-1,this.Height-1));
+                p.Dispose();
             };
         }
 

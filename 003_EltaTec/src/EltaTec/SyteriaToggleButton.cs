@@ -95,6 +95,7 @@ namespace EltaTec
         {
 
             cl_button_bg = cl_bg;
+            cl_font_text = cl_text;
             InitializeComponent();
 
             Text = text;
@@ -170,7 +171,7 @@ namespace EltaTec
             {
                 // Width - 1 and Height - 1 keep the 1-pixel border inside the client area, e.g.
                 // 0..99 on a 100-wide label.
-                e.Graphics.DrawRectangle(new Pen(cl_button_hilight, 1), new Rectangle(0, 0, Width - 1, Height - 1));
+                using (Pen border = new Pen(cl_button_hilight, 1)) e.Graphics.DrawRectangle(border, new Rectangle(0, 0, Width - 1, Height - 1));
 
             });
             BackColor = cl_button_bg;
@@ -242,6 +243,8 @@ namespace EltaTec
             Pen drawer = new Pen(cl_button_border_hi, borders);
 
             g.DrawRectangle(drawer, new Rectangle(startpoint.X, startpoint.Y, s.Width - 1, s.Height - 1));
+            drawer.Dispose();
+            g.Dispose();
 
 
         }
@@ -250,6 +253,7 @@ namespace EltaTec
             if (disposing && (components != null))
             {
                 components.Dispose();
+                img_button?.Dispose();
 
             }
             base.Dispose(disposing);
