@@ -70,6 +70,23 @@ namespace FenleTia.Tests
         }
 
         [Fact]
+        public void AMalformedAddressPutsTheBakCopyBack()
+        {
+            string dir = AppFolder();
+            using (Process p = StartUpdater(dir, "not-an-address/"))
+            {
+                try
+                {
+                    // The updater says the update failed and waits for Ok; the app is back in place.
+                    UI.Until(() => p.HasExited, 8);
+                    Assert.Equal("old app", File.ReadAllText(Path.Combine(dir, "App.exe")));
+                    Assert.False(File.Exists(Path.Combine(dir, "App.exe.bak")));
+                }
+                finally { if (!p.HasExited) p.Kill(); }
+            }
+        }
+
+        [Fact]
         public void AFailedDownloadPutsTheBakCopyBack()
         {
             using (Server server = new Server())

@@ -198,7 +198,7 @@ namespace GartaDex
 
                 };
 
-                wc.DownloadFileCompleted += delegate (object s, AsyncCompletedEventArgs e)
+                AsyncCompletedEventHandler completed = delegate (object s, AsyncCompletedEventArgs e)
                 {
                     if (!e.Cancelled && e.Error == null)
                     {
@@ -247,8 +247,17 @@ namespace GartaDex
                         });
                     }
                 };
+                wc.DownloadFileCompleted += completed;
 
-                wc.DownloadFileAsync(new Uri(CurrentURL), CurrentSavePath);
+                try
+                {
+                    wc.DownloadFileAsync(new Uri(CurrentURL), CurrentSavePath);
+                }
+                catch (Exception ex)
+                {
+                    // A malformed address fails as a download does: the .bak copy is put back.
+                    completed(wc, new AsyncCompletedEventArgs(ex, false, null));
+                }
                 
 
                
