@@ -301,30 +301,33 @@ namespace FenleTia {
             if (tb_body_password.textBox.Text.Equals("") || tb_body_user.textBox.Text.Equals("")) {
                 SyteriaMessageBox.Show("Invalid Input");
             } else {
+                // The worker thread reads the fields as they were at the click, not the controls.
+                String username = tb_body_user.textBox.Text, password = tb_body_password.textBox.Text;
+                Boolean remember = chk_remember.Checked, offline = chk_offline.Checked;
                 Thread thread = new Thread(new ThreadStart(() => {
                     try {
-                        if (chk_remember.Checked) {
+                        if (remember) {
                             db.delAll(db.CLASS_KEY_RECENT());
                             RecentUser ru = new RecentUser();
-                            ru.user = tb_body_user.textBox.Text;
-                            ru.password = tb_body_password.textBox.Text;
+                            ru.user = username;
                             db.updateDB(ru);
                         } else {
                             db.delAll(db.CLASS_KEY_RECENT());
                         }
                     } catch (Exception) {
+                        this.BeginInvoke((MethodInvoker)delegate {
                         pb.Visible = false;
                         this.Enabled = true;
                         enableControls();
+                        });
                     } finally {
                     }
-                    if (!chk_offline.Checked) {
+                    if (!offline) {
 
 
-                        String url = createUrlLib(tb_body_user.textBox.Text, tb_body_password.textBox.Text);
+                        String url = createUrlLib(username, password);
 
                         WebClient client = new WebClient();
-                        client = new WebClient();
                         client.Proxy = OwnerForm.getProxy();
                         String result = "";
                         try {
@@ -356,7 +359,9 @@ namespace FenleTia {
                             }
 
                         }
+                        client.Dispose();
 
+                        try {
                         if (!String.IsNullOrEmpty(result)) {
                             JObject jsonObj = JObject.Parse(result);
                             if (jsonObj.Count > 0) {
@@ -364,7 +369,7 @@ namespace FenleTia {
                                 if (status) {
                                     JArray resultDetails = (JArray)jsonObj["result"];
                                     JObject d = (JObject)resultDetails[0];
-                                    lu = new User(tb_body_user.textBox.Text, tb_body_password.textBox.Text);
+                                    lu = new User(username, password);
                                     lu.email = (string)d["user_email"];
                                     lu.firstname = (string)d["user_name"];
                                     lu.lastname = (string)d["user_lastname"];
@@ -376,7 +381,6 @@ namespace FenleTia {
                                 lu = null;
                             }
                         }
-                        try {
 
                             if (lu != null) {
                                 User user = db.readDB(new User(lu.username, lu.password));
@@ -396,21 +400,23 @@ namespace FenleTia {
                                 loginSuccess(db.dba, true);
                             } else
                             {
-                                User user = db.readDB(new User(tb_body_user.textBox.Text, tb_body_password.textBox.Text));
+                                User user = db.readDB(new User(username, password));
                                 if (user != null)
                                 {
-                                    if (user.username.Equals(tb_body_user.textBox.Text) && user.password.Equals(tb_body_password.textBox.Text))
+                                    if (user.username.Equals(username) && user.password.Equals(password))
                                     {
                                         lu = user;
                                         uni_ = lu.uni;
                                         loginSuccess(db.dba,false);
                                     } else
                                     {
+                                        this.BeginInvoke((MethodInvoker)delegate {
                                         pb.Visible = false;
                                         this.Enabled = true;
                                         enableControls();
 
                                         SyteriaMessageBox.Show("ไม่สามารถ Login ได้ ");
+                                        });
                                     }
                                 }
                                 else
@@ -456,9 +462,8 @@ namespace FenleTia {
                         }
                     } else {
                         try {
-                            User user = db.readDB(new User(tb_body_user.textBox.Text, tb_body_password.textBox.Text));
-                            if (user != null) {
-                                if (user.username.Equals(tb_body_user.textBox.Text) && user.password.Equals(tb_body_password.textBox.Text)) {
+                            User user = db.readDB(new User(username, password));
+                                if (user != null && user.username.Equals(username) && user.password.Equals(password)) {
                                     lu = new User(user.username, user.password);
                                     lu.email = user.email;
                                     lu.items = new List<Item>();
@@ -472,7 +477,6 @@ namespace FenleTia {
                                         SyteriaMessageBox.Show("ไม่สามารถ Login ได้ [1]");
                                     });
                                 }
-                            }
                         } catch (Exception) {
 							this.BeginInvoke((MethodInvoker)delegate {
 								pb.Visible = false;

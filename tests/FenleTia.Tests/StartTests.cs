@@ -38,11 +38,11 @@ namespace FenleTia.Tests
                 User stored = FrmMain.dba.readDB(new User("alice", "alice123"));
                 Assert.Equal("alice@library.example", stored.email);
                 Assert.Equal("7", stored.id);
-                // Remember Username fills the fields at the next start.
+                // Remember Username fills the user name at the next start; the password is not kept.
                 FrmLogin next = new FrmLogin();
                 Assert.True(next.chkRecentUser());
                 Assert.Equal("alice", Library.Field<SyteriaTextBox>(next, "tb_body_user").textBox.Text);
-                Assert.Equal("alice123", Library.Field<SyteriaTextBox>(next, "tb_body_password").textBox.Text);
+                Assert.Equal("", Library.Field<SyteriaTextBox>(next, "tb_body_password").textBox.Text);
             }
         }
 
@@ -62,6 +62,24 @@ namespace FenleTia.Tests
                 UI.Click(Library.Field<SyteriaButton>(login, "bt_login"));
                 Assert.True(UI.Until(() => refused.Value != null));
                 Assert.StartsWith("ไม่สามารถ Login ได้", refused.Value);
+                Assert.Null(login.getLirtUser());
+                // Offline, a user that is not stored is refused too, and the fields come back.
+                Library.Field<CheckBox>(login, "chk_offline").Checked = true;
+                Library.Field<SyteriaTextBox>(login, "tb_body_user").textBox.Text = "nobody";
+                var unknown = UI.AnswerMessage("Ok");
+                UI.Click(Library.Field<SyteriaButton>(login, "bt_login"));
+                Assert.True(UI.Until(() => unknown.Value != null));
+                Assert.Equal("ไม่สามารถ Login ได้ [1]", unknown.Value);
+                Assert.True(UI.Until(() => Library.Field<SyteriaButton>(login, "bt_login").Enabled));
+                // A server answer that is not the sign-in reply is shown as an error, and the fields come back.
+                Library.Field<CheckBox>(login, "chk_offline").Checked = false;
+                lib.Server.Put("junk/evnebex_api/login_lib.php", System.Text.Encoding.ASCII.GetBytes("<html>proxy error</html>"));
+                Library.Setting("LibraryServer", lib.Server.Url + "/junk");
+                var error = UI.AnswerMessage("Ok");
+                UI.Click(Library.Field<SyteriaButton>(login, "bt_login"));
+                Assert.True(UI.Until(() => error.Value != null));
+                Assert.Contains("JsonReaderException", error.Value);
+                Assert.True(UI.Until(() => Library.Field<SyteriaButton>(login, "bt_login").Enabled));
                 Assert.Null(login.getLirtUser());
             }
         }
