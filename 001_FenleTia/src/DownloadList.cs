@@ -33,11 +33,6 @@ namespace FenleTia
         public List<MatchWebClient> wcList = new List<MatchWebClient>();
         public bool isFrmClose = false;
         private System.ComponentModel.IContainer components = null;
-        /// <summary>
-        /// Static, so every download thread in every instance shares it. A Set from any download
-        /// releases whichever thread is waiting.
-        /// </summary>
-        static ManualResetEvent _manualReset = new ManualResetEvent(false);
 
         public DownloadList()
         {
@@ -170,6 +165,7 @@ namespace FenleTia
                 {
                     // If two rows share an id, only the first one is removed.
                     paneMain.Controls.RemoveAt(index);
+                    p.Dispose();
                     lp.RemoveAt(index);
                     lpo.RemoveAt(index);
                     // Stopping right after the removal is required, because continuing a foreach
@@ -178,6 +174,7 @@ namespace FenleTia
                 }
                 index++;
             }
+            lock (wcList)
             foreach(MatchWebClient mwc in wcList)
             {
                 if(mwc.NAME_ID.Equals(ids))
@@ -187,8 +184,6 @@ namespace FenleTia
                 }
             }
             redrawList();
-            // Releases a download thread that is waiting on the shared event.
-            _manualReset.Set();
 
             if(lp.Count <= 0)
             {
@@ -201,11 +196,13 @@ namespace FenleTia
         public void fileDownload(string url, string name, string fileSavePath, string img_path, int i, SyteriaDownloadHistory sdh)
         {
             Thread downThread;
+            // Each download waits on an event of its own: another download's end does not release it.
+            ManualResetEvent _manualReset = new ManualResetEvent(false);
             // IsBackground lets the process exit while this thread is still waiting.
             downThread = new Thread(() =>
             {
                 WebClient client = new WebClient();
-                wcList.Add(new MatchWebClient(client, name));
+                lock (wcList) wcList.Add(new MatchWebClient(client, name));
                 client.Proxy = OwnerForm.getProxy();
                 client.DownloadProgressChanged += new DownloadProgressChangedEventHandler((s, e) => 
                 {

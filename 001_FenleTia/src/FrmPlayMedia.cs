@@ -34,9 +34,6 @@ namespace FenleTia
 
         public FrmPlayMedia(String url, String media_type)
         {
-            // Registered here and removed in FormClosing. While registered, the filter receives
-            // every message in the application.
-            Application.AddMessageFilter(this);
             mUrl = url;
             mMedia_type = media_type;
             InitializeComponent();
@@ -51,7 +48,10 @@ namespace FenleTia
                 createTempMedia(mUrl, mMedia_type);
             }
 
-
+            // Registered once the player is built and playing, so a constructor that throws leaves
+            // no filter behind; removed in FormClosing. While registered, the filter receives every
+            // message in the application.
+            Application.AddMessageFilter(this);
         }
 
         private void playMedia(String url)
@@ -86,7 +86,7 @@ namespace FenleTia
 
                 // The extension is appended so the player recognizes the format from the file
                 // name.
-                temp_media_url = Path.GetTempFileName() + extension;
+                temp_media_url = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + extension);
 
 
                 File.WriteAllBytes(temp_media_url, decode);
@@ -119,6 +119,13 @@ namespace FenleTia
             this.FormClosing += (s,e)=>
             {
                 Application.RemoveMessageFilter(this);
+                // The player is closed first so that it releases the temporary file before it
+                // is deleted.
+                wmp.close();
+                if (File.Exists(temp_media_url))
+                {
+                    File.Delete(temp_media_url);
+                }
             };
             
 
@@ -145,14 +152,7 @@ namespace FenleTia
             btnClose.Click += (s, e) =>
             {
                
-                    // The player is closed first so that it releases the temporary file before it
-                    // is deleted.
-                    wmp.close();
-                    if (File.Exists(temp_media_url))
-                    {
-                        File.Delete(temp_media_url);
-                    }
-                
+                    // Close's FormClosing closes the player and deletes the temporary file.
                     DialogResult = DialogResult.Cancel;
                     Close();
             };
@@ -192,8 +192,7 @@ namespace FenleTia
 
         public bool PreFilterMessage(ref Message m)
         {
-            // Every key-down in the application is consumed while this filter is registered, not
-            // only Escape.
+            // Only Escape is consumed while this filter is registered; every other key goes on.
             if (m.Msg == WM_KEYDOWN)
             {
                 // The mask strips the modifier bits, so Shift+Escape also counts as Escape.
@@ -201,8 +200,8 @@ namespace FenleTia
                 if (key == Keys.Escape)
                 {
                    wmp.fullScreen = false;
+                   return true;
                 }
-                return true;
             }
             return false;
         }

@@ -301,11 +301,6 @@ namespace FenleTia
             }
         }
         /// <summary>
-        /// This is static, so it is shared by every instance. It is reset before each download and
-        /// set by the completion, failure or timeout callback.
-        /// </summary>
-        private static ManualResetEvent _manualReset = new ManualResetEvent(false);
-        /// <summary>
         /// Blocks the caller while pumping messages until the worker thread ends, then encrypts the
         /// temp file into fileSavePath plus .2ea/.2ev. The caller must pass fileSavePath with its
         /// media extension.
@@ -329,7 +324,9 @@ namespace FenleTia
             spb.Visible = true;
             fileSavePath = fileSavePath.Replace(".mp4", "");
             fileSavePath = fileSavePath.Replace(".mp3", "");
-            _manualReset.Reset();
+            // Each download has an event of its own, set by its completion, failure or timeout
+            // callback: another row's download does not end this one's wait.
+            ManualResetEvent _manualReset = new ManualResetEvent(false);
 
             Thread thread = new Thread(() =>
             {
@@ -376,6 +373,7 @@ namespace FenleTia
                                 sb.setImage = ic_play;
                                 sb.Enabled = true;
                                 _endKey = 1;
+                                webClient.Dispose();
 
 
                             }));
@@ -391,6 +389,7 @@ namespace FenleTia
                                 sb.setImage = ic_download;
                                 _endKey = 0;
                                 _manualReset.Set();
+                                webClient.Dispose();
                             }));
                         }
                     });
@@ -478,6 +477,9 @@ namespace FenleTia
                         }
                         else
                         {
+                            // MakeEncryptFile has said so; with no file to play, the row offers the
+                            // download again.
+                            sb.setImage = ic_download;
                         }
 
                     }

@@ -84,7 +84,7 @@ namespace FenleTia
               });
             stb_address.Visible = false;
             swb = new SyteriaWaitingBar();
-            swb.Dock = DockStyle.Fill;
+            swb.Dock = DockStyle.Top;
             swb.Visible = false;
             sb_refresh = new SyteriaButton(FenleTia.Properties.Resources.ic_refresh,30,30);
             sb_refresh.Dock = DockStyle.Fill;
@@ -106,13 +106,15 @@ namespace FenleTia
             tlp.Controls.Add(sb_close, 1, 1);
             tlp.SetColumnSpan(wb_main, 2);
             pane_main.Controls.Add(tlp);
+            // Added after tlp, so it is docked first and takes the top edge above the browser.
+            pane_main.Controls.Add(swb);
             this.addBody(pane_main);
         
         }
 
         private void refreshBrowser()
         {
-            wb_main.Refresh();
+            wb_main.Reload();
         }
 
         private void initSyteriaForm()

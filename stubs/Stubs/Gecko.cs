@@ -53,7 +53,7 @@ namespace Gecko
             }) { IsBackground = true }.Start();
         }
 
-        public new void Refresh()
+        public void Reload()
         {
             if (url != null) Navigate(url);
         }

@@ -152,9 +152,21 @@ namespace FenleTia.Tests
                         Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, wmp.playState);
                         UI.Click(Library.Field<SyteriaButton>(p, "btnFullscrn"));
                         Assert.True(wmp.fullScreen);
+                        // While it plays, other keys go on to the application; Escape leaves full screen.
+                        Message key = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.A, IntPtr.Zero);
+                        Assert.False(p.PreFilterMessage(ref key));
+                        key = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+                        Assert.True(p.PreFilterMessage(ref key));
+                        Assert.False(wmp.fullScreen);
                         UI.Click(Library.Field<SyteriaButton>(p, "btnClose"));
                     });
                     UI.Click(audioButton);
+                    // Closed another way than with its Close button, the player deletes its copy too.
+                    string videoTemp = null;
+                    UI.WhenShown<FrmPlayMedia>(p => { videoTemp = Library.Field<string>(p, "temp_media_url"); p.Close(); });
+                    UI.Click(buttons.First(b => b.Text == "Film"));
+                    Assert.EndsWith(".mp4", videoTemp);
+                    Assert.False(File.Exists(videoTemp));
                     UI.Click(Library.Field<SyteriaButton>(f, "sb_cancel"));
                 });
                 Press(lib, "Media");
@@ -164,6 +176,58 @@ namespace FenleTia.Tests
                 Assert.Equal(audio, played);
                 Assert.EndsWith(".mp3", temp);
                 Assert.False(File.Exists(temp));
+            }
+        }
+
+        [Fact]
+        public void AMediaDownloadStartedDuringAnotherLeavesBothStored()
+        {
+            using (Library lib = Reading())
+            {
+                byte[] audio = Encoding.ASCII.GetBytes(new string('a', 5000));
+                lib.Server.Put("media/b.mp4", Encoding.ASCII.GetBytes(new string('v', 7000)));
+                // The audio comes from a server that answers only when the test lets it.
+                System.Net.Sockets.TcpListener slow = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                slow.Start();
+                System.Threading.ManualResetEvent answer = new System.Threading.ManualResetEvent(false);
+                new System.Threading.Thread(() =>
+                {
+                    using (System.Net.Sockets.TcpClient c = slow.AcceptTcpClient())
+                    using (System.Net.Sockets.NetworkStream s = c.GetStream())
+                    {
+                        byte[] b = new byte[4096];
+                        string request = "";
+                        while (!request.Contains("\r\n\r\n")) request += Encoding.ASCII.GetString(b, 0, s.Read(b, 0, b.Length));
+                        answer.WaitOne(60000);
+                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + audio.Length + "\r\nConnection: close\r\n\r\n");
+                        s.Write(head, 0, head.Length);
+                        s.Write(audio, 0, audio.Length);
+                    }
+                }) { IsBackground = true }.Start();
+                SyteriaMedia song = FrmMain.dba.getAllMediaFromBookId("1").First(m => m.MEDIA_TITLE == "Song");
+                song.MEDIA_LINK = "http://127.0.0.1:" + ((System.Net.IPEndPoint)slow.LocalEndpoint).Port + "/a.mp3";
+                FrmMain.dba.updateDB(song);
+                UI.WhenShown<FrmShowMedia>(f =>
+                {
+                    UI.Until(() => Library.Field<TableLayoutPanel>(f, "tlp").Enabled);
+                    List<SyteriaButton> buttons = Library.Field<List<SyteriaButton>>(f, "lsb");
+                    // While the audio waits for its server, the video is downloaded; the audio's
+                    // server answers a while after that.
+                    System.Windows.Forms.Timer during = new System.Windows.Forms.Timer { Interval = 300 };
+                    during.Tick += (s, e) =>
+                    {
+                        during.Stop();
+                        UI.Click(buttons.First(b => b.Text == "Film"));
+                        new System.Threading.Thread(() => { System.Threading.Thread.Sleep(3000); answer.Set(); }) { IsBackground = true }.Start();
+                    };
+                    during.Start();
+                    UI.Click(buttons.First(b => b.Text == "Song"));
+                    UI.Click(Library.Field<SyteriaButton>(f, "sb_cancel"));
+                });
+                Press(lib, "Media");
+                slow.Stop();
+                Assert.True(File.Exists(FrmMain.setLocalPath(FrmMain.media_folder + "b.2ev")));
+                Assert.Equal(audio, SyteriaEncryptTools.CallDecrypt(File.ReadAllBytes(FrmMain.setLocalPath(FrmMain.media_folder + "a.2ea"))));
             }
         }
 
