@@ -37,7 +37,7 @@ namespace FenleTia
             {
                 try
                 {
-                  pb.Image = new Bitmap((Image.FromFile(img_path)),300,400);
+                  using (Image cover = Image.FromFile(img_path)) pb.Image = new Bitmap(cover,300,400);
                 }
                 catch (Exception)
                 {
@@ -55,15 +55,13 @@ namespace FenleTia
             dt = Convert.ToDateTime(expire_date);
             DateTime current_Time = DateTime.Now;
             TimeSpan span = dt.Subtract(current_Time);
-            // Days is truncated, so a part day counts as a whole one: 2 days 5 hours left shows 3
-            // days.
-            int days = span.Days + 1;
+            // Whole days and the hours beyond them: 2 days 5 hours left shows 2 days 5 hours.
+            int days = span.Days;
             int hours = 0;
-            // Once the expiry has passed, Hours is negative and is shifted into 0..23. For
-            // example, -3 becomes 21.
-            if (span.Hours < 0)
+            // Once the expiry has passed, no time is left: 0 days 0 hours.
+            if (span.Ticks < 0)
             {
-                hours = 24 - Math.Abs(span.Hours);
+                days = 0;
             }
             else
             {
@@ -96,7 +94,9 @@ namespace FenleTia
             // Grows the title row for wrapped titles, adding one 21-pixel line for each half form
             // width the text spans. With the half width at 305, a title 700 pixels wide and 17
             // high gives w = 2 and a row of 3*21+17 = 80.
-            SizeF sizef = tmp_title.CreateGraphics().MeasureString(tmp_title.Text, tmp_title.Font);
+            Graphics measure = tmp_title.CreateGraphics();
+            SizeF sizef = measure.MeasureString(tmp_title.Text, tmp_title.Font);
+            measure.Dispose();
             int w = (int)(sizef.Width / ((this.Width / 2)));
             int row_height = (w + 1) * 21 + (int)sizef.Height;
             Label tmp_author = new Label();

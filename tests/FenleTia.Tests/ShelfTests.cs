@@ -165,6 +165,15 @@ namespace FenleTia.Tests
         }
 
         [Fact]
+        public void ViewDetailsShowsTheTimeLeftAndNoneOnceExpired()
+        {
+            Func<DateTime, string> left = expiry => UI.All(new ViewDetails("Rivers", "K. Lamai", "", "", "About rivers.", expiry.ToString()))
+                .OfType<Label>().Select(l => l.Text).Single(t => t.EndsWith(" ชั่วโมง"));
+            Assert.Equal("2 วัน  5 ชั่วโมง", left(DateTime.Now.AddDays(2).AddHours(5).AddMinutes(30)));
+            Assert.Equal("0 วัน  0 ชั่วโมง", left(DateTime.Now.AddHours(-3)));
+        }
+
+        [Fact]
         public void ReturnBookAsksThenRemovesTheBookAndItsEntry()
         {
             using (Library lib = Shelf())
