@@ -196,7 +196,8 @@ namespace FenleTia
                 else if (sb.BOOKMARK_LEVEL - curLevel >= 1)
                 {
                     sb.BOOKMARK_PARENT_ID = mParentList[sizeList - 1];
-                    curLevel++;
+                    // A skipped level takes the same parent, so one ancestor stands for each level.
+                    while (++curLevel < sb.BOOKMARK_LEVEL) mParentList.Add(sb.BOOKMARK_PARENT_ID);
                 } else
                 {
                     // When moving back up, one ancestor is popped per level dropped. Going from

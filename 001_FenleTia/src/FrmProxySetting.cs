@@ -131,7 +131,7 @@ namespace FenleTia
                         _checked = cb.Checked;
                         try
                         {
-                            _port = int.Parse(stb_port.textBox.Text);
+                            _port = stb_port.textBox.Text != "" ? int.Parse(stb_port.textBox.Text) : 0;
                             db.delAll(db.CLASS_KEY_PROXY());
                             SyteriaProxy p = new SyteriaProxy(_address,_port,_checked);
                             db.updateDB(p);

@@ -44,7 +44,7 @@ namespace FenleTia
                     SearchResult test = ds.FindOne();
                     if (test != null)
                     {
-                        string email = test.Properties["mail"][0].ToString();
+                        string email = test.Properties["mail"].Count > 0 ? test.Properties["mail"][0].ToString() : "";
 
                         List<Item> items = new List<Item>();
 

@@ -36,9 +36,6 @@ namespace FenleTia
             Alt = alt;
             Shift = shift;
             WindowsKey = winKey;
-            // The handler is attached before Enable, so it stays attached even if registration
-            // throws.
-            EventDispatchingNativeWindow.Instance.EventHandler += NwEventHandler;
             lock (MyStaticLock)
             {
                 // The counter is shared by every instance and may be incremented from several
@@ -47,6 +44,8 @@ namespace FenleTia
             }
             _hWnd = EventDispatchingNativeWindow.Instance.Handle;
             Enable();
+            // The handler is attached after Enable, so a registration that throws leaves none behind.
+            EventDispatchingNativeWindow.Instance.EventHandler += NwEventHandler;
         }
 
         public Keys KeyCode { get; private set; }

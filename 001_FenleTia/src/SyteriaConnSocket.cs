@@ -40,6 +40,7 @@ namespace FenleTia
                 Socket tpSck = new Socket(tpAdd.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 Setsock(tpSck);
                 tpSck.Bind(tpEdp);
+                tpSck.Close();
 
 
                 if (tcpSocket.Connected)

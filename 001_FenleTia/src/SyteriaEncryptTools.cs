@@ -178,7 +178,7 @@ namespace FenleTia
 
 			cryptoStream.Read(decryptedData, 0, decryptedData.Length);
 
-			return Encoding.UTF8.GetString(decryptedData);
+			return Encoding.UTF8.GetString(decryptedData).TrimEnd('\0');
 		}
 
 		public static string EncryptRj256(string prmTextToEncrypt)

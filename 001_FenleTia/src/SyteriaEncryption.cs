@@ -166,7 +166,7 @@ namespace FenleTia
                         //Check data
                         if (readBytes < outData.Length)
                         {
-                            return outData;
+                            return outData.Take(readBytes).ToArray();
                         }
                         else
                         {

@@ -32,6 +32,7 @@ namespace FenleTia
         public User(string user_name)
         {
             this.username = user_name;
+            items = new List<Item>();
         }
 
         public void addItem(Item item)
