@@ -857,8 +857,7 @@ namespace FenleTia
 
         public string getYapFile()
         {
-            string yap_file = yap_file_name;
-            return yap_file;
+            return yap_file_name;
         }
 
         public User chkRecentUser()

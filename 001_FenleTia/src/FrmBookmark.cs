@@ -143,8 +143,7 @@ namespace FenleTia
             if (lsb != null)
             {
                 //sort
-                var l2 = lsb.OrderBy(o => o.BOOKMARK_PAGE).ToList();
-                lsb = l2;
+                lsb = lsb.OrderBy(o => o.BOOKMARK_PAGE).ToList();
 
                 addListToListView(lsb);
             }
@@ -281,8 +280,7 @@ namespace FenleTia
                 SyteriaBookmark obj_var = obj[i];
                 //((1,1),(3,1),(6,2))
 
-                SyteriaBookmark items = new SyteriaBookmark();
-                items = obj_var;
+                SyteriaBookmark items = obj_var;
 
                 TreeNode tn = new TreeNode();
                 items = setItemDetail(tn, items);
@@ -301,8 +299,7 @@ namespace FenleTia
                         //remove readed obj
                         objChild.Remove(obj_var);
                         //create node Item
-                        SyteriaBookmark itemTemp = new SyteriaBookmark();
-                        itemTemp = obj_var;
+                        SyteriaBookmark itemTemp = obj_var;
 
                         TreeNode itemTn = new TreeNode();
                         itemTemp = setItemDetail(itemTn, itemTemp);
@@ -319,8 +316,7 @@ namespace FenleTia
                         //remove readed obj
                         objChild.Remove(obj_var);
                         //create node Item
-                        SyteriaBookmark itemTemp = new SyteriaBookmark();
-                        itemTemp = obj_var;
+                        SyteriaBookmark itemTemp = obj_var;
 
                         TreeNode itemTn = new TreeNode();
                         itemTemp = setItemDetail(itemTn, itemTemp);

@@ -81,7 +81,6 @@ namespace FenleTia {
 			Thread thread = new Thread(() => {
 				String url = URL_GET_UNI;
 				WebClient client = new WebClient();
-				client = new WebClient();
                 client.Proxy = OwnerForm.getProxy();
 				String result = "";
                 if (SyteriaFucntion.hasInternetConnection()) {
@@ -388,8 +387,7 @@ namespace FenleTia {
                                     db.updateDB(lu);
                                 } else {
                                     if (!user.email.Equals(lu.email) || !user.password.Equals(lu.password)) {
-                                        List<Item> it = new List<Item>();
-                                        it = user.items;
+                                        List<Item> it = user.items;
                                         db.delLU(lu);
                                         user.email = lu.email;
                                         user.password = lu.password;
@@ -506,16 +504,13 @@ namespace FenleTia {
 			});
 		}
 		public User getLirtUser() {
-			User user = lu;
-			return user;
+			return lu;
 		}
 		public Uni getUni() {
-			Uni uni = uni_;
-			return uni;
+			return uni_;
 		}
 		public Boolean getOnlineStatus() {
-			Boolean online = _online;
-			return online;
+			return _online;
 		}
         private void initForm() {
             this.setTitle("Login");

@@ -115,8 +115,7 @@ namespace FenleTia
             {
                 // Sorted by page, highest first. Rows docked Top show the last-added row at the
                 // top, so the lowest page ends up at the top.
-                List<SyteriaNote> sorted_lsn = lsn.OrderByDescending(o => o.NOTE_PAGE).ToList<SyteriaNote>();
-                lsn = sorted_lsn;
+                lsn = lsn.OrderByDescending(o => o.NOTE_PAGE).ToList<SyteriaNote>();
                 addListToListView();
             }
         }

@@ -78,9 +78,7 @@ namespace FenleTia
 
                 }
                 else { mediaPath = FrmMain.setLocalPath(media_folder + "\\" + lsm_[i].MEDIA_NAME.Replace(".mp4", ".2ev")); }
-                bool exists = false;
-                exists = File.Exists(mediaPath);
-                if (exists == false)
+                if (!File.Exists(mediaPath))
                 {
                     sb = new SyteriaButton(ic_download, 40, 40, lsm_[i].MEDIA_TITLE);
 
@@ -126,10 +124,9 @@ namespace FenleTia
                 sb.Dock = DockStyle.Fill;
 
 
-                // local_path keeps the .mp3/.mp4 extension. It is passed to fileDownload as the
-                // save path, and fileDownload strips the extension itself.
-                String local_path = FrmMain.setLocalPath(media_folder + "\\" + lsm_[j].MEDIA_NAME);
-                String media_path_ = local_path;
+                // original_media_path_ keeps the .mp3/.mp4 extension. It is passed to fileDownload as
+                // the save path, and fileDownload strips the extension itself.
+                String media_path_ = FrmMain.setLocalPath(media_folder + "\\" + lsm_[j].MEDIA_NAME);
                 String original_media_path_ = media_path_;
                 if (lsm_[j].MEDIA_TYPE.Equals(SyteriaMedia.TAG_MEDIA_AUDIO))
                 {
@@ -155,10 +152,9 @@ namespace FenleTia
                     // only when a connection is reported.
                     if (!File.Exists(FrmMain.setLocalPath(media_path_)))
                     {
-                        string media_path = media_path_;
-                        if (File.Exists(media_path))
+                        if (File.Exists(media_path_))
                         {
-                            FrmPlayMedia frmPlayMedia = new FrmPlayMedia(media_path, tMediaType);
+                            FrmPlayMedia frmPlayMedia = new FrmPlayMedia(media_path_, tMediaType);
 
                             frmPlayMedia.ShowDialog();
 

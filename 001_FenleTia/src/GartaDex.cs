@@ -144,10 +144,7 @@ namespace FenleTia{
 
                     if (confirmation == DialogResult.Yes)
                     {
-                        string proxyHost = "";
-                        int proxyPort = 0;
-                        string para = "";
-                        para = UPDATE_URL + " " + app____;
+                        string para = UPDATE_URL + " " + app____;
 
 
                         string startupPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);

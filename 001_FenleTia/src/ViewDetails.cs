@@ -48,11 +48,9 @@ namespace FenleTia
             pb.Dock = DockStyle.Fill;
             pb.SizeMode = PictureBoxSizeMode.StretchImage;
             
-            DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-
             // Parsed with the current culture. Text that does not parse throws, so the dialog is
             // never built.
-            dt = Convert.ToDateTime(expire_date);
+            DateTime dt = Convert.ToDateTime(expire_date);
             DateTime current_Time = DateTime.Now;
             TimeSpan span = dt.Subtract(current_Time);
             // Whole days and the hours beyond them: 2 days 5 hours left shows 2 days 5 hours.

@@ -10,8 +10,7 @@ namespace EltaTec
     {
         public static Boolean hasInternetConnection()
         {
-            var data = NetworkInterface.GetIsNetworkAvailable();
-            return data;
+            return NetworkInterface.GetIsNetworkAvailable();
         }
 
         /// <summary>
