@@ -214,8 +214,8 @@ namespace FenleTia
                         {
                             try
                             {
-                                double bytesIn = double.Parse(e.BytesReceived.ToString());
-                                double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+                                double bytesIn = e.BytesReceived;
+                                double totalBytes = e.TotalBytesToReceive;
                                 // Converted to double to avoid integer division. 512 of 2048 bytes
                                 // gives 25.
                                 double percentage = bytesIn / totalBytes * 100;

@@ -104,7 +104,7 @@ namespace FenleTia
                     TreeNode curTreeNode = this.main_tv.GetNodeAt(e.Location);
                     // The text has the form built by setItemDetail. For example, "Chapter 1
                     // Page:12" splits into ["Chapter 1", "12"], and element 1 is the page.
-                    String[] value_page = curTreeNode.Text.ToString().Split(new String[]{ TAG_PAGE}, StringSplitOptions.None);
+                    String[] value_page = curTreeNode.Text.Split(new String[]{ TAG_PAGE}, StringSplitOptions.None);
                     try
                     {
                         target_page = int.Parse(value_page[1]);

@@ -327,7 +327,7 @@ namespace FenleTia
             Thread thread = new Thread(() =>
             {
                 WebClient webClient = new WebClient();
-                webClient.Proxy = (WebProxy)this.OwnerForm.getProxy();
+                webClient.Proxy = this.OwnerForm.getProxy();
                 webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(
                     (s, e) =>
                     {
@@ -336,8 +336,8 @@ namespace FenleTia
                             try
                             {
                                 // Example: 512,000 of 2,048,000 bytes gives 25.0, truncated to 25.
-                                double bytesIn = double.Parse(e.BytesReceived.ToString());
-                                double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+                                double bytesIn = e.BytesReceived;
+                                double totalBytes = e.TotalBytesToReceive;
 
                                 double percentage = bytesIn / totalBytes * 100;
                                 spb.Value = int.Parse(Math.Truncate(percentage).ToString());

@@ -26,7 +26,7 @@ namespace FenleTia{
 
                         WebClient client = new WebClient();
 
-                        client.Proxy = (WebProxy)proxy;
+                        client.Proxy = proxy;
 
                         appver = client.DownloadString(GET_APP_VER);
                         

@@ -145,7 +145,7 @@ namespace FenleTia
             // filling the rest, and the 30-pixel button row. RowCount must stay equal to these
             // seven styles.
             mainTableLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, 10F));
-            mainTableLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, (float)row_height));
+            mainTableLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, row_height));
             mainTableLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, 20));
             mainTableLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, 20));
             mainTableLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, 20));

@@ -169,8 +169,8 @@ namespace GartaDex
                     {
                         try
                         {
-                            double receive = double.Parse(e.BytesReceived.ToString());
-                            double total = double.Parse(e.TotalBytesToReceive.ToString());
+                            double receive = e.BytesReceived;
+                            double total = e.TotalBytesToReceive;
                             double percentage = receive / total * 100;
 
                             spb.Value = int.Parse(Math.Truncate(percentage).ToString());
@@ -289,7 +289,7 @@ namespace GartaDex
             setTitle("GartaDex");
 
             Icon ico = System.Drawing.Icon.ExtractAssociatedIcon(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            Image img = (Image)ico.ToBitmap();
+            Image img = ico.ToBitmap();
             setAppIcon(img);
             Icon = ico;
         }

@@ -22,7 +22,7 @@ namespace FenleTia
 
             for(int i=0; i < count; i++)
             {
-                if ((Object)setButton == (Object)this[i])
+                if (setButton == this[i])
                 {
                     this[i].ToggleState = true;
                     this[i].Enabled = false;
