@@ -90,7 +90,7 @@ namespace FenleTia
             main_tv = new TreeView();
             main_tv.Dock = DockStyle.Fill;
 
-            readTOCFromDatabaseAndAddToListView();
+            readTOCFromDatabaseAndAddToTreeView();
 
             main_tv.NodeMouseClick += (s, e) => {
 
@@ -135,7 +135,7 @@ namespace FenleTia
             setTitle("Table of Contents");
         }
 
-        private void readTOCFromDatabaseAndAddToListView() {
+        private void readTOCFromDatabaseAndAddToTreeView() {
            
             lsb = db.getAllBookmarkFromBookId(book_id_);
 
@@ -145,7 +145,7 @@ namespace FenleTia
                 //sort
                 lsb = lsb.OrderBy(o => o.BOOKMARK_PAGE).ToList();
 
-                addListToListView(lsb);
+                addListToTreeView(lsb);
             }
             else
             {
@@ -225,7 +225,7 @@ namespace FenleTia
             return temp;
         }
 
-        private void addListToListView(List<SyteriaBookmark> aBH) {
+        private void addListToTreeView(List<SyteriaBookmark> aBH) {
 
             int total_records = aBH.Count;
             List<SyteriaBookmark> tocList = new List<SyteriaBookmark>();
@@ -334,7 +334,7 @@ namespace FenleTia
                         }
 
                         //move back to Tree parent level
-                        obj_var = getObjMoveBackFromBookcateID(obj_var.BOOKMARK_ID, aBH);
+                        obj_var = getObjMoveBackFromBookmarkID(obj_var.BOOKMARK_ID, aBH);
                         int temp_root = mListBookmarks.Count;
                         mListBookmarks.RemoveAt(temp_root - 1);
                         // The stack is popped, and the new top becomes the attach point. For
@@ -361,9 +361,9 @@ namespace FenleTia
         /// Returns the entries that share a parent with the given ID. Returns null when the ID is
         /// not in the list or nothing matches.
         /// </summary>
-        private List<SyteriaBookmark> getObjParentFromBookcateID(int bookmark_id, List<SyteriaBookmark> mArray) {
+        private List<SyteriaBookmark> getObjParentFromBookmarkID(int bookmark_id, List<SyteriaBookmark> mArray) {
             int total_rootArray = mArray.Count;
-            List<SyteriaBookmark> childBoom = new List<SyteriaBookmark>();
+            List<SyteriaBookmark> siblings = new List<SyteriaBookmark>();
 
             SyteriaBookmark eachBookmark;
             SyteriaBookmark matchBookmark = null;
@@ -383,7 +383,7 @@ namespace FenleTia
                 if(eachBookmark.BOOKMARK_ID != (int)SyteriaBookmark.LEVEL.C1)//1
                 {
                     if (matchBookmark.BOOKMARK_PARENT_ID == eachBookmark.BOOKMARK_PARENT_ID) {
-                        childBoom.Add(eachBookmark);
+                        siblings.Add(eachBookmark);
                     }
                 } else
                 {
@@ -391,8 +391,8 @@ namespace FenleTia
                 }
             }
 
-            if (childBoom.Count>0)
-                return childBoom;
+            if (siblings.Count>0)
+                return siblings;
             else
                 return null;
 
@@ -403,7 +403,7 @@ namespace FenleTia
         /// Returns the entry whose index equals the parent of bookmark_id, or null if either lookup
         /// fails.
         /// </summary>
-        private SyteriaBookmark getObjMoveBackFromBookcateID(int bookmark_id, List<SyteriaBookmark> mArray){
+        private SyteriaBookmark getObjMoveBackFromBookmarkID(int bookmark_id, List<SyteriaBookmark> mArray){
             int total_rootArray = mArray.Count;
             SyteriaBookmark eachBookmark;
 
@@ -432,9 +432,9 @@ namespace FenleTia
         /// Returns the direct children of bookmark_id in list order. Returns null rather than an
         /// empty list.
         /// </summary>
-        private List<SyteriaBookmark> getObjFromBookcateID(int bookmark_id, List<SyteriaBookmark> mArrayChild) {
+        private List<SyteriaBookmark> getObjFromBookmarkID(int bookmark_id, List<SyteriaBookmark> mArrayChild) {
             int total_rootArray = mArrayChild.Count;
-            List<SyteriaBookmark> childBoom = new List<SyteriaBookmark>();
+            List<SyteriaBookmark> children = new List<SyteriaBookmark>();
 
             SyteriaBookmark eachBookmark;
 
@@ -442,13 +442,13 @@ namespace FenleTia
                 eachBookmark = mArrayChild[i];
 
                 if (eachBookmark.BOOKMARK_PARENT_ID == bookmark_id) {
-                    childBoom.Add(eachBookmark);
+                    children.Add(eachBookmark);
                 }
 
             }
 
-            if (childBoom.Count > 0)
-                return childBoom;
+            if (children.Count > 0)
+                return children;
             else
                 return null;
         }
@@ -457,7 +457,7 @@ namespace FenleTia
         private bool moveNext(int bookmark_id, List<SyteriaBookmark> objChild) {
 
 
-            List<SyteriaBookmark> mObj = getObjFromBookcateID(bookmark_id, objChild);
+            List<SyteriaBookmark> mObj = getObjFromBookmarkID(bookmark_id, objChild);
 
             if (mObj != null)
             {
@@ -485,7 +485,7 @@ namespace FenleTia
         /// </summary>
         private SyteriaBookmark getMoveNextObj(int bookmark_id, List<SyteriaBookmark> objChild) {
 
-            List<SyteriaBookmark> mListArray = getObjFromBookcateID(bookmark_id, objChild);
+            List<SyteriaBookmark> mListArray = getObjFromBookmarkID(bookmark_id, objChild);
 
             if (mListArray != null)
             {
@@ -508,7 +508,7 @@ namespace FenleTia
 
         private bool moveDown(int bookmark_id, List<SyteriaBookmark> objParent) {
 
-            List<SyteriaBookmark> mObj = getObjParentFromBookcateID(bookmark_id, objParent);
+            List<SyteriaBookmark> mObj = getObjParentFromBookmarkID(bookmark_id, objParent);
 
            
             if (mObj != null) {
@@ -531,7 +531,7 @@ namespace FenleTia
 
         private SyteriaBookmark getMoveDownObj(int bookmark_id, List<SyteriaBookmark> objParent) {
 
-            List<SyteriaBookmark> mListArray = getObjParentFromBookcateID(bookmark_id, objParent);
+            List<SyteriaBookmark> mListArray = getObjParentFromBookmarkID(bookmark_id, objParent);
 
             if (mListArray != null)
             {

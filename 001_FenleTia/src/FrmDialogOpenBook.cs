@@ -58,9 +58,9 @@ namespace FenleTia
             {
                 // Returning asks for confirmation first. Answering No leaves the dialog open with
                 // no result.
-                DialogResult messageDecode = SyteriaMessageBox.Show("หนังสือ 1 เล่มจะถูกลบออกไป \n กรุณายืนยันการลบ", MessageBoxButtons.YesNo);
+                DialogResult confirmation = SyteriaMessageBox.Show("หนังสือ 1 เล่มจะถูกลบออกไป \n กรุณายืนยันการลบ", MessageBoxButtons.YesNo);
 
-                if (messageDecode == DialogResult.Yes)
+                if (confirmation == DialogResult.Yes)
                 {
                     DialogResult = DialogResult.No;
                 }

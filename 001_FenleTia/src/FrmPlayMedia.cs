@@ -73,10 +73,10 @@ namespace FenleTia
             try
             {
                 // The whole file content is the ciphertext passed to decryption.
-                byte[] salt = binaryReader.ReadBytes(Convert.ToInt32(fileStream.Length));
+                byte[] encrypted = binaryReader.ReadBytes(Convert.ToInt32(fileStream.Length));
 
                 // Decrypted with the counterpart of the encryption that MakeEncryptFile applied.
-                byte[] decode = SyteriaEncryptTools.CallDecrypt(salt);
+                byte[] decode = SyteriaEncryptTools.CallDecrypt(encrypted);
 
                 String extension = ".mp4";
                 if (mediaType.Equals(SyteriaMedia.TAG_MEDIA_AUDIO))

@@ -41,11 +41,11 @@ namespace FenleTia
         /// button width follows the form's size at construction, less 100 px for the status icon
         /// and margin.
         /// </summary>
-        public FrmShowMedia(List<SyteriaMedia> staqmedia_list)
+        public FrmShowMedia(List<SyteriaMedia> media_list)
         {
             status_size = new Size(50, 50);
             sb_size = new Size(this.ClientSize.Width - status_size.Width - 50, 50);
-            lsm_ = staqmedia_list;
+            lsm_ = media_list;
             // The count is fixed here. initSB, initControls and the Click handlers pair lsm_, lsb
             // and list_pb by the same index, so the list must not change length after this.
             media_count_ = lsm_.Count;
@@ -438,7 +438,7 @@ namespace FenleTia
                     }
 
                     int key = -1;
-                    Thread ten = new Thread(() =>
+                    Thread encryptThread = new Thread(() =>
                     {
                         // key records whether the encrypted output file exists after
                         // MakeEncryptFile returns.
@@ -456,9 +456,9 @@ namespace FenleTia
                     // The waiting bar stays visible while the encryption thread runs and for the
                     // one-second pause after it.
                     swb.Visible = true;
-                    ten.IsBackground = true;
-                    ten.Start();
-                    while (ten.IsAlive)
+                    encryptThread.IsBackground = true;
+                    encryptThread.Start();
+                    while (encryptThread.IsAlive)
                     {
                         Thread.Sleep(10);
                         Application.DoEvents();

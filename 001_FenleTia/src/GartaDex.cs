@@ -51,16 +51,16 @@ namespace FenleTia{
                 if (thKey==1&&appver!= "")
                 {
 
-                    string appname = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                    string appversion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-                    Version currentversion = new Version(appname.Trim());
+                    Version currentversion = new Version(appversion.Trim());
                     Version awsVersion = new Version(appver.Trim());
-                    string app____ = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().CodeBase);
+                    string appname = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().CodeBase);
 
                     if (awsVersion.CompareTo(currentversion) > 0)
                     {
 
-                        DialogResult confirmation = EltaTec.SyteriaMessageBox.Show(app____+ " has new version. \r\n Update Now?", MessageBoxButtons.YesNo);
+                        DialogResult confirmation = EltaTec.SyteriaMessageBox.Show(appname+ " has new version. \r\n Update Now?", MessageBoxButtons.YesNo);
                         if (confirmation == DialogResult.Yes)
                         {
                             string proxyHost = "";
@@ -73,11 +73,11 @@ namespace FenleTia{
                             {
                                 proxyHost = proxy.Address.Host;
                                 proxyPort = proxy.Address.Port;
-                                para = UPDATE_URL+" "+app____+" "+proxyHost+" "+proxyPort;
+                                para = UPDATE_URL+" "+appname+" "+proxyHost+" "+proxyPort;
                             }
                             else
                             {
-                                para = UPDATE_URL + " " + app____;
+                                para = UPDATE_URL + " " + appname;
                             }
                              
 
@@ -132,19 +132,19 @@ namespace FenleTia{
             if (thKey == 1 && appver != "")
             {
 
-                string appname = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                string appversion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-                Version currentversion = new Version(appname.Trim());
+                Version currentversion = new Version(appversion.Trim());
                 Version awsVersion = new Version(appver.Trim());
-                string app____ = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().CodeBase);
+                string appname = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().CodeBase);
 
                 if (awsVersion.CompareTo(currentversion) > 0)
                 {
-                    DialogResult confirmation = EltaTec.SyteriaMessageBox.Show(app____ + " has new version. \r\n Update Now?", MessageBoxButtons.YesNo);
+                    DialogResult confirmation = EltaTec.SyteriaMessageBox.Show(appname + " has new version. \r\n Update Now?", MessageBoxButtons.YesNo);
 
                     if (confirmation == DialogResult.Yes)
                     {
-                        string para = UPDATE_URL + " " + app____;
+                        string para = UPDATE_URL + " " + appname;
 
 
                         string startupPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
