@@ -204,13 +204,13 @@ namespace FenleTia {
 				}
 			};
 			tb_body_password.textBox.KeyPress += (s, e) => {
-				if (e.KeyChar == (char)13) {
+				if (e.KeyChar == (char)Keys.Enter) {
 					loginChk();
 				}
 			};
 
 			tb_body_user.textBox.KeyPress += (s, e) => {
-				if (e.KeyChar == (char)13) {
+				if (e.KeyChar == (char)Keys.Enter) {
 					loginChk();
 				}
 			};

@@ -105,7 +105,7 @@ namespace FenleTia
             foreach (var sb in lsb)
             {
                 media_status = new PictureBox();
-                media_status.Size = new Size(50, 50);
+                media_status.Size = status_size;
                 media_status.Dock = DockStyle.Fill;
                 if (lsm_[j].MEDIA_TYPE.Equals(SyteriaMedia.TAG_MEDIA_AUDIO))
                 {
