@@ -1,14 +1,4 @@
 using System;
-using System.Windows.Forms;
-using EltaTec;
-using System.Net.NetworkInformation;
-using System.Web.UI.WebControls;
-using System.Data.SqlClient;
-using System.DirectoryServices;
-using System.Web.UI;
-using System.Management;
-using Microsoft.VisualBasic;
-using System.Web.UI.WebControls.WebParts;
 
 namespace FenleTia
 {
