@@ -115,12 +115,12 @@ namespace FenleTia {
                             int l = resultDetails.Count;
                             for (int i = 0; i < l; i++) {
                                 Uni ud = new Uni();
-                                JObject commit_details = (JObject)resultDetails[i];
-                                ud.UNI_ID = (string)commit_details[TAG_UNI_ID];
-                                ud.UNI_NAME = (string)commit_details[TAG_UNI_NAME];
-                                ud.UNI_SNAME = (string)commit_details[TAG_UNI_SNAME];
-                                ud.UNI_LINK = (string)commit_details[TAG_UNI_LINK];
-                                ud.T4_ID = (string)commit_details[TAG_UNI_T4_ID];
+                                JObject uni_details = (JObject)resultDetails[i];
+                                ud.UNI_ID = (string)uni_details[TAG_UNI_ID];
+                                ud.UNI_NAME = (string)uni_details[TAG_UNI_NAME];
+                                ud.UNI_SNAME = (string)uni_details[TAG_UNI_SNAME];
+                                ud.UNI_LINK = (string)uni_details[TAG_UNI_LINK];
+                                ud.T4_ID = (string)uni_details[TAG_UNI_T4_ID];
                                 lun.Add(ud);
                             }
 							MethodInvoker mi = () => {
