@@ -12,8 +12,7 @@ namespace FenleTia
 		{
 			try
 			{
-				var path = pathFile;
-				var textData = File.ReadAllBytes(path);
+				var textData = File.ReadAllBytes(pathFile);
 				var encrypt_data = CallEncrypt(textData);
 				File.WriteAllBytes(pathEncryptFile, encrypt_data);
 			}
@@ -28,8 +27,7 @@ namespace FenleTia
 		{
 			try
 			{
-				var path = pathEncryptFile;
-				var textData = File.ReadAllBytes(path);
+				var textData = File.ReadAllBytes(pathEncryptFile);
 				var decrypt_data = CallDecrypt(textData);
 				File.WriteAllBytes(pathDecryptFile, decrypt_data);
 			}
@@ -42,14 +40,12 @@ namespace FenleTia
 
 		public static byte[] CallEncrypt(byte[] originalByte)
 		{
-			var enData = EncryptDataByte(originalByte, "DRM_PASSWORD_PLACEHOLDER", PaddingMode.ISO10126);
-			return enData;
+			return EncryptDataByte(originalByte, "DRM_PASSWORD_PLACEHOLDER", PaddingMode.ISO10126);
 		}
 
 		public static byte[] CallDecrypt(byte[] originalByte)
 		{
-			var deData = DecryptDataByte(originalByte, "DRM_PASSWORD_PLACEHOLDER", PaddingMode.ISO10126);
-			return deData;
+			return DecryptDataByte(originalByte, "DRM_PASSWORD_PLACEHOLDER", PaddingMode.ISO10126);
 		}
 
 		public static string Base64Encode(string data)
