@@ -676,7 +676,6 @@ namespace FenleTia
         public void updateBookmark(List<SyteriaBookmark> lsb)
         {
             conn();
-            SyteriaBookmark lu2 = null;
             try
             {
                 foreach (SyteriaBookmark sb in lsb)

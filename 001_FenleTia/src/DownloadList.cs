@@ -79,8 +79,6 @@ namespace FenleTia
             initListView();
             initHideBtn();
 
-            int panel_count = paneMain.Controls.Count;
-
             Panel paneContent = new Panel();
             paneContent.Name = id.ToString();
             paneContent.Size = new Size(paneMain.Width, 50);

@@ -94,7 +94,6 @@ namespace FenleTia
 
             main_tv.NodeMouseClick += (s, e) => {
 
-                TreeNode tn = e.Node;
                 TreeViewHitTestInfo info = this.main_tv.HitTest(e.Location);
 
                 // Only a click on the label selects. Clicks on the expand glyph or indent leave
