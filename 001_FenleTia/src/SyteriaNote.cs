@@ -29,13 +29,13 @@ namespace FenleTia
         }
 
         /// <summary>
-        /// The bookmark_value and bookmark_page parameters fill the note's text and page.
+        /// The note_value and note_page parameters fill the note's text and page.
         /// </summary>
-        public SyteriaNote(string book_id, string bookmark_value, int bookmark_page)
+        public SyteriaNote(string book_id, string note_value, int note_page)
         {
             this.BOOK_ID = book_id;
-            this.NOTE_VALUE = bookmark_value;
-            this.NOTE_PAGE = bookmark_page;
+            this.NOTE_VALUE = note_value;
+            this.NOTE_PAGE = note_page;
         }
     }
 }
