@@ -652,7 +652,7 @@ namespace FenleTia {
 			ll_proxysetting.AutoSize = true;
 			ll_proxysetting.Dock = DockStyle.Fill;
 			ll_proxysetting.Click += (s, e) => {
-				FrmMain.fps.ShowDialog();
+				FrmMain.fps.ShowDialog(OwnerForm);
 				
 			};
 

@@ -105,7 +105,8 @@ namespace FenleTia.Tests
             {
                 FrmMain main = new FrmMain();
                 Assert.Null(main.getProxy());
-                FrmProxySetting fps = FrmMain.fps;
+                // Opened as the program opens it: in its message loop, from the link of the sign-in window that the start shows.
+                UI.WhenShown<FrmLogin>(l => UI.ClickActive(Library.Field<SyteriaButton>(l, "ll_proxysetting")));
                 UI.WhenShown<FrmProxySetting>(f =>
                 {
                     Library.Field<SyteriaTextBox>(f, "stb_address").textBox.Text = "127.0.0.1";
@@ -115,9 +116,13 @@ namespace FenleTia.Tests
                     UI.Click(Library.Field<SyteriaButton>(f, "sb_save"));
                     Assert.Equal("Port ต้องเป็นตัวเลขเท่านั้น", refused.Value);
                     Library.Field<SyteriaTextBox>(f, "stb_port").textBox.Text = "3128";
+                    var none = UI.AnswerMessage("Ok");
                     UI.Click(Library.Field<SyteriaButton>(f, "sb_save"));
+                    Library.AnswerLogin("alice", "alice123");
+                    Assert.Null(none.Value);
                 });
-                fps.ShowDialog();
+                UI.WhenShown<FrmMain>(m => m.Close(), m => Library.Field<User>(m, "lu") != null);
+                Application.Run(main);
                 SyteriaProxy stored = FrmMain.dba.readProxy();
                 Assert.Equal("127.0.0.1", stored._address);
                 Assert.Equal(3128, stored._port);

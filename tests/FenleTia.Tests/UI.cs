@@ -36,6 +36,30 @@ namespace FenleTia.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// Clicks c with its form as the active window, as a user's click makes it under a window
+        /// manager: Mono on X11 reads the active window from the root window's _NET_ACTIVE_WINDOW and
+        /// makes it the owner of a dialog shown with none. Once the message loop runs again no window
+        /// is active, so that later boxes can close (Mono closes no form while another modal one is active).
+        /// </summary>
+        public static void ClickActive(Control c)
+        {
+            SetActive(c.FindForm().Handle);
+            c.BeginInvoke(new Action(() => SetActive(IntPtr.Zero)));
+            Click(c);
+        }
+
+        private static void SetActive(IntPtr window)
+        {
+            Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            Func<string, IntPtr> field = name => (IntPtr)x11.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            XChangeProperty(field("DisplayHandle"), field("RootWindow"), field("_NET_ACTIVE_WINDOW"), (IntPtr)33, 32, 0, ref window, 1);
+        }
+
+        /// <summary>Xlib's XChangeProperty; type 33 is XA_WINDOW, mode 0 replaces.</summary>
+        [System.Runtime.InteropServices.DllImport("libX11")]
+        private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int elements);
+
         public static void Click(Control c)
         {
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
